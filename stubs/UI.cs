@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.UI slider and UnityEngine.SceneManagement scene loading.
+namespace UnityEngine.UI
+{
+    public class Slider : Component
+    {
+        float current;
+
+        public float value { get => current; set => current = Mathf.Clamp(value, 0, 1); }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) => Engine.next = sceneName;
+    }
+}
