@@ -44,7 +44,7 @@ public static class Engine
         }
     }
 
-    public static void Frame()
+    static void Frame()
     {
         SynchronizationContext.SetSynchronizationContext(context);
         var now = clock.Elapsed.TotalSeconds;
@@ -87,7 +87,7 @@ public static class Engine
         (scene, next, building) = (sceneName, null, true);
         scenes[sceneName]();
         building = false;
-        objects.ToList().ForEach(Awake);
+        Scripts(objects).ForEach(script => Call(script, "Awake"));
     }
 
     internal static void Awake(GameObject root)

@@ -38,7 +38,7 @@ public struct Vector2
     public Vector2 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
 
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static bool operator ==(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y).magnitude < 1e-5f;
+    public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
     public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 }
 

@@ -3,9 +3,7 @@ namespace UnityEngine.UI
 {
     public class Slider : Component
     {
-        float current;
-
-        public float value { get => current; set => current = Mathf.Clamp(value, 0, 1); }
+        public float value { get; set => field = Mathf.Clamp(value, 0, 1); }
     }
 }
 
