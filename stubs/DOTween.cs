@@ -75,9 +75,10 @@ public static class ShortcutExtensions
     {
         var points = path.Prepend(target.position).ToArray();
         var lengths = points.Skip(1).Select((p, i) => (p - points[i]).magnitude).ToArray();
+        var total = lengths.Sum();
         return t =>
         {
-            var (distance, i) = (t * lengths.Sum(), 0);
+            var (distance, i) = (t * total, 0);
             while (i < lengths.Length - 1 && distance > lengths[i]) distance -= lengths[i++];
             target.position = points[i] + (points[i + 1] - points[i]) * (lengths[i] > 0 ? distance / lengths[i] : 1);
         };

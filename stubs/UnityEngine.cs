@@ -69,18 +69,17 @@ public class Component : Object
 public class Transform : Component
 {
     internal readonly List<Transform> children = new();
-    Transform parentTransform;
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
 
     public Transform parent
     {
-        get => parentTransform;
+        get;
         set
         {
             var (p, r) = (position, rotation);
-            parentTransform?.children.Remove(this);
-            parentTransform = value;
+            field?.children.Remove(this);
+            field = value;
             value?.children.Add(this);
             (position, rotation) = (p, r);
         }
