@@ -70,6 +70,7 @@ public class MartiController : MonoBehaviour
 
         var rot = transform.rotation.eulerAngles; 
         rot.z = -22.5f*turnValue;
+        transform.DOKill();
         transform.DORotate( rot, .6f);
 
     }
@@ -80,7 +81,7 @@ public class MartiController : MonoBehaviour
             
         if (currentInput.x == 0)
         {
-            moveDirection -= 20 * Time.deltaTime * transform.forward;
+            moveDirection -= Math.Min(20 * Time.deltaTime, new Vector2(moveDirection.x, moveDirection.z).magnitude) * transform.forward;
             return;
         }
         moveDirection += currentInput.x * Time.deltaTime * transform.forward;

@@ -51,6 +51,7 @@ public class PlayerMovementController : MonoBehaviour
         
         var rot = transform.rotation.eulerAngles; 
         rot.z = -45*turnValue;
+        transform.DOKill();
         transform.DORotate( rot, .6f);
         
         

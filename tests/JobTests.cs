@@ -43,7 +43,7 @@ public class JobTests
         var marti = Start().transform;
         Play("1 Vertical=1 Jump");
         Assert.True(marti.position.z > 0.5f && marti.position.y > 3.5f && Has("Marti", "isMoving") && Cursor.lockState == CursorLockMode.Locked && !Cursor.visible);
-        Play("1 Mouse_X=3 Horizontal=1");
+        Play("1 Mouse_X=0.3 Horizontal=1");
         Assert.True(marti.eulerAngles.y > 10 && Math.Abs(marti.eulerAngles.z - 337.5f) < 1);
         var top = marti.position.y;
         Play("1.5");
