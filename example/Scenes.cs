@@ -32,11 +32,11 @@ public static class Scenes
         foreach (var word in words.Skip(1))
         {
             var axis = word.Split('=');
-            if (axis.Length == 2) Input.axes[axis[0].Replace('_', ' ')] = float.Parse(axis[1], CultureInfo.InvariantCulture);
+            if (axis.Length == 2 && float.TryParse(axis[1], CultureInfo.InvariantCulture, out var value)) Input.axes[axis[0].Replace('_', ' ')] = value;
             else if (Enum.TryParse(word, out KeyCode key)) Input.keysDown.Add(key);
             else Input.buttons.Add(word);
         }
-        Engine.Run(float.Parse(words[0], CultureInfo.InvariantCulture), afterFrame);
+        if (float.TryParse(words[0], CultureInfo.InvariantCulture, out var seconds)) Engine.Run(seconds, afterFrame);
     }
 
     static void StartScreen()
