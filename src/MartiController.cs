@@ -43,8 +43,8 @@ public class MartiController : MonoBehaviour
             {
                 rb.AddForce(moveDirection*Time.deltaTime, ForceMode.VelocityChange);
                 animator.SetBool("isMoving",true);
-                Vector2 MDnV2 = new Vector2(moveDirection.x, moveDirection.z);
-                if (MDnV2.magnitude < 1 && moveDirection.y<0.1f)
+                Vector2 horizontalMove = new Vector2(moveDirection.x, moveDirection.z);
+                if (horizontalMove.magnitude < 1 && moveDirection.y<0.1f)
                 {
                     animator.SetBool("isMoving",false);
                 }
@@ -112,17 +112,16 @@ public class MartiController : MonoBehaviour
 
     private void HandleLook()
     {
-        float myRotation = Input.GetAxis("Mouse Y");
         float myYRotation = Input.GetAxis("Mouse X")*lookSensitivity;
         Vector3 rot = transform.rotation.eulerAngles;
         rot.y +=myYRotation;
         
         transform.rotation = Quaternion.Euler(rot);
         
-        float c = moveDirection.y;
-        float a = new Vector2(moveDirection.x,moveDirection.z).magnitude;
-        moveDirection = a*new Vector3(transform.forward.x,0,transform.forward.z);
-        moveDirection.y = c;
+        float verticalSpeed = moveDirection.y;
+        float horizontalSpeed = new Vector2(moveDirection.x,moveDirection.z).magnitude;
+        moveDirection = horizontalSpeed*new Vector3(transform.forward.x,0,transform.forward.z);
+        moveDirection.y = verticalSpeed;
     }
 
 
