@@ -64,9 +64,9 @@ public class stoneThrower : MonoBehaviour
         rb.useGravity = false;
         rb.AddForce((Marti.transform.position-stoneInstance.transform.position).normalized*1000);
         Destroy(stoneInstance,3);
-        StartCoroutine(WaitForXAndDisable());
+        StartCoroutine(WaitAndResume());
     }
-    private IEnumerator WaitForXAndDisable()
+    private IEnumerator WaitAndResume()
     {
         yield return new WaitForSeconds(4);
         canThrow = true;
