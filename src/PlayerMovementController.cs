@@ -66,10 +66,10 @@ public class PlayerMovementController : MonoBehaviour
     private void HandleMovement()
     {
         currentInput = new Vector2( moveSpeed * Input.GetAxisRaw("Vertical"), 0f);
-        Vector3 currentPos = transform.TransformDirection(Vector3.forward) * currentInput.x;
+        Vector3 forwardMove = transform.TransformDirection(Vector3.forward) * currentInput.x;
          
-        moveDirection.x = currentPos.x;
-        moveDirection.z = currentPos.z;
+        moveDirection.x = forwardMove.x;
+        moveDirection.z = forwardMove.z;
         
         var vec = new Vector2(moveDirection.x,moveDirection.z);
         vec = vec.normalized*Mathf.Clamp(vec.magnitude,0,moveSpeed);
