@@ -107,7 +107,7 @@ public class BarController : MonoBehaviour
             pathController?.StopPath();
             other.gameObject.transform.parent = transform;
             other.gameObject.transform.localPosition = new Vector3(0f,-11.5f,0f);
-            other.gameObject.transform.localRotation = Quaternion.Euler(0f,0f,0f);
+            other.gameObject.transform.localRotation = Quaternion.identity;
             await Task.Delay(3000);
             await _eventControls.Laugh();
             
