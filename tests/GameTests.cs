@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name);
     static bool On(string camera) => Find(camera).GetComponent<Camera>().enabled;
